@@ -41,8 +41,8 @@ public class GamePlayController : MonoBehaviour
     public Text targetText;
     public Text scoreTxt;
     /// <summary>
-    /// This is static, so its value is shared by all instances and outlives scene loads. Update
-    /// stops the timer while it is true.
+    /// This is static, so its value is shared by all instances; Awake clears it for each mission.
+    /// Update stops the timer while it is true.
     /// </summary>
     public static bool isOver = false;
     public Image blacky;
@@ -97,7 +97,7 @@ public class GamePlayController : MonoBehaviour
         FindObjectOfType<AdsManager>().canvas = canvasmain;
         // The banner is hidden again every 3 seconds after the first 5, in case an ad shows it.
         InvokeRepeating("HideBanner", 5f, 3f);
-        PlayerPrefs.SetString("firstsession", "true");
+        PlayerPrefs.SetString("FirstSessionCompleted", "true");
     }
 
 	private void Awake()
@@ -131,6 +131,7 @@ public class GamePlayController : MonoBehaviour
         // Time scale is restored here because pausing sets it to 0 and it carries over scene
         // loads.
         Time.timeScale = 1f;
+        isOver = false;
         time = PlayerPrefs.GetFloat("GPTime");
         // A missing or non-positive GPTime falls back to a 90 second mission, treated as the first
         // level.

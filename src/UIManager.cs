@@ -204,6 +204,10 @@ public class UIManager : MonoBehaviour
 	public void Draw (string series)
 	{
 		PlayerPrefs.SetString ("GPSeries", series);
+		if (PlayerPrefs.HasKey (PlayerPrefs.GetString ("GPSeason") + series + "_LevelComp") == false)
+		{
+			PlayerPrefs.SetInt (PlayerPrefs.GetString ("GPSeason") + series + "_LevelComp", 2);
+		}
 		level = PlayerPrefs.GetInt (PlayerPrefs.GetString ("GPSeason") + PlayerPrefs.GetString ("GPSeries") + "_LevelComp") - 1;
 		PlayerPrefs.SetInt (PlayerPrefs.GetString ("GPSeason") + PlayerPrefs.GetString ("GPSeries") + "_Level", level);
 
