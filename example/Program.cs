@@ -2,7 +2,7 @@
 // typed lines until input ends:
 //   <Component> <method> [argument]   clicks that public method on the active component of that type
 //   wait <seconds>                    runs frames for that much game time
-//   show                              prints each active Text as "name: text"
+//   show                              prints the loaded scene, then each active Text as "name: text"
 using System;
 using System.Globalization;
 using System.Linq;
@@ -23,6 +23,7 @@ public static class Program
 				continue;
 			if (words [0] == "show")
 			{
+				Console.WriteLine ("scene: " + Application.loadedLevelName);
 				foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text> ())
 					Console.WriteLine (text.gameObject.name + ": " + text.text);
 			}

@@ -186,7 +186,11 @@ namespace UnityEngine
 			pending = null;
 			Action build = scenes.Find (s => s.name == scene).build;
 			if (build == null)
+			{
+				if (scene != null)
+					Debug.Log ("Scene '" + scene + "' couldn't be loaded: it is not part of this build");
 				return;
+			}
 			foreach (GameObject go in objects.ToList ())
 				if (!go.transform.root.gameObject.kept)
 					Destroy (go);
