@@ -276,6 +276,21 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
     /// Pop Ups
     /// </summary>
 	#region PopUps
+    // A canvas of an earlier scene is gone after a load; the popups then take the one with the
+    // highest sortingOrder in this scene, by the rule of Awake.
+    Transform PopUpParent()
+    {
+        if (canvas == null)
+        {
+            foreach (var item in FindObjectsOfType<Canvas>())
+            {
+                if (item.sortingOrder >= (canvas == null ? 0 : canvas.sortingOrder))
+                    canvas = item;
+            }
+        }
+        return canvas.transform;
+    }
+
     public void ShowRateUsPopUp(){
         if (PlayerPrefs.GetString("RateUsClicked").Equals("true"))
         {
@@ -289,7 +304,7 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
         if (counter == 1 || counter == 3 || counter == 7 || counter == 10 || counter == 13)
         {
             var pop = Instantiate(popUp, Vector3.zero, Quaternion.identity);
-			pop.transform.SetParent(canvas.transform,false);
+			pop.transform.SetParent(PopUpParent(),false);
             pop.SetPopUpDetails("RateUsPopPop","Rate Us","yes","no","do you want to rate this game?");
 
             print("value of counter" + counter);
@@ -325,7 +340,7 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
         {
 
             var pop2 = Instantiate(popUp, Vector3.zero, Quaternion.identity);
-			pop2.transform.SetParent(canvas.transform,false);
+			pop2.transform.SetParent(PopUpParent(),false);
             pop2.SetPopUpDetails("RemoveAdsPopPop", "Remove Ads", "yes","later", "do you want to remove ads from this game?");
 
         }
@@ -342,17 +357,16 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
     {
 
         var pop = Instantiate(popUp);
-		pop.transform.SetParent(canvas.transform,false);
-        // With no negative text, the four-argument form gets the instruction. With a negative text
-        // but no instruction, the three-argument form is used and the negative text is not passed
-        // on.
+		pop.transform.SetParent(PopUpParent(),false);
+        // With no negative text, the four-argument form gets the instruction. Otherwise both texts
+        // are passed on, even an empty instruction.
         if (negativeButtonText == string.Empty)
         {
             pop.SetPopUpDetails(popUpName, heading, positiveButtonText,instruction);
         }
         else if(instruction==string.Empty)
         {
-            pop.SetPopUpDetails(popUpName, heading, positiveButtonText);
+            pop.SetPopUpDetails(popUpName, heading, positiveButtonText, negativeButtonText, instruction);
         }
         else
         {

@@ -276,7 +276,10 @@ public class ButtonClickActions : MonoBehaviour {
             GC.Back();
 
 
-                    AdsManager.Instance.SetEvent("Exit");
+                    if (AdsManager.Instance)
+                    {
+                        AdsManager.Instance.SetEvent("Exit");
+                    }
 
             break;
         }

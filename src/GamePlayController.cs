@@ -236,9 +236,9 @@ public class GamePlayController : MonoBehaviour
         myScore += score;
         myBonus += bonus;
         scoreTxt.text = myScore.ToString();
-        // The running score is stored for reading after the scene changes.
+        // The running score and bonus are stored for reading after the scene changes.
         PlayerPrefs.SetInt("PlayerGameScore", myScore);
-        PlayerPrefs.SetInt("LevelBonus", myScore);
+        PlayerPrefs.SetInt("LevelBonus", myBonus);
     }
 
     public IEnumerator OnGameOver()

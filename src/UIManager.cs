@@ -283,8 +283,11 @@ public class UIManager : MonoBehaviour
 		DateTime oldDate = DateTime.FromBinary (temp);
 		Difference = currentDate.Subtract (oldDate);
 		dailyMissionRemainingTime = PlayerPrefs.GetFloat ("DailyMissionRemainingTime") - Convert.ToSingle (Difference.TotalSeconds);
-		dailyMissionRemainingTime = 0;
-		PlayerPrefs.SetFloat ("DailyMissionRemainingTime", 24 * 3600);
+		if (dailyMissionRemainingTime < 0)
+		{
+			dailyMissionRemainingTime = 0;
+			PlayerPrefs.SetFloat ("DailyMissionRemainingTime", 24 * 3600);
+		}
 		TimeSpan _time = TimeSpan.FromSeconds (dailyMissionRemainingTime);
 		DAILY_TIME.text = string.Format ("{0:D2}h:{1:D2}m:{2:D2}s", _time.Hours, _time.Minutes, _time.Seconds);
 	}
@@ -351,13 +354,13 @@ public class UIManager : MonoBehaviour
 								{
 									PrimaryUIObj.SetActive (true);
 								}
-								// secs holds whole minutes, hours is minutes/60 and min holds the
+								// secs holds whole minutes (shown modulo 60), hours is minutes/60 and min holds the
 								// leftover seconds. Example: LevelTime 150 gives secs 2, hours 0,
 								// min 30, shown as "00:02:30".
 								int secs = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime / 60);
 								int hours = Mathf.FloorToInt (secs / 60f);
 								int min = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime - (secs * 60));
-								LEVEL_TIME.text = string.Format ("{00:00}:{01:00}:{02:00}", hours, secs, min);
+								LEVEL_TIME.text = string.Format ("{00:00}:{01:00}:{02:00}", hours, secs % 60, min);
 								GameTime = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime;
 								cash = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].CashReward;
 								gold = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].GoldReward;

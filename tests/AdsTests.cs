@@ -20,6 +20,9 @@ public class AdsTests : GameTest
 		SceneManager.LoadScene ("Main");
 		Wait (0.1f);
 		Assert.Same (ads, Assert.Single (Object.FindObjectsOfType<AdsManager> ()));
+		// The mission's canvas is gone: a popup goes on the menu's.
+		ads.ShowPopUp ("Info", "Heading", "ok");
+		Assert.Same (Find<Canvas> ().transform, Find<PopUp> ().transform.parent);
 	}
 
 	[Fact]
@@ -133,7 +136,7 @@ public class AdsTests : GameTest
 			return form;
 		}
 		Assert.Equal ((false, "", "read"), Show ("", "read"));
-		Assert.Equal ((false, "", ""), Show ("no", ""));
+		Assert.Equal ((true, "no", ""), Show ("no", ""));
 		Assert.Equal ((true, "no", "read"), Show ("no", "read"));
 	}
 

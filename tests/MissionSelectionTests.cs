@@ -1,3 +1,4 @@
+using System;
 using OnePF;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,14 +10,18 @@ public class MissionSelectionTests : GameTest
 	[Fact]
 	public void TheViewShowsTheCurrentLevel ()
 	{
+		// A daily mission was done 30.5 s short of two hours ago: 22 h 0 m 30.5 s of the day are left.
+		PlayerPrefs.SetString ("DailyMissionTime", DateTime.Now.AddHours (-2).AddSeconds (30.5).ToBinary ().ToString ());
+		SceneManager.LoadScene ("Main");
+		Wait (0.1f);
 		UIManager view = Find<UIManager> ();
 		Assert.Equal (("Glasgow", "Primary", "1/20", "00:01:30"), (view.SEASON.text, view.SERIES.text, view.LEVEL.text, view.LEVEL_TIME.text));
 		// 150 cash and 6 gold in the data, with the 25% bonus.
 		Assert.Equal (("187", "7", "25", "Carbine", "Carbine"), (view.CASH.text, view.GOLD.text, view.XP.text, view.GUN.text, view.GUN_IMG.sprite.name));
 		Assert.Equal ((Color.yellow, Color.white), (view.AllEffects [0].Selector.GetComponent<Image> ().color, view.AllEffects [1].Selector.GetComponent<Image> ().color));
 		Assert.True (view.AllEffects [0].Rounder.GetComponent<TweenRotation> ().enabled);
-		Assert.Equal ("00h:00m:00s", view.DAILY_TIME.text);
-		Wait (0.4f);
+		Assert.Equal ("22h:00m:30s", view.DAILY_TIME.text);
+		Wait (0.3f);
 		Assert.InRange (view.OBJECTIVE.text.Length, 1, 20);
 		Wait (1);
 		Assert.Equal ("Eliminate 2 soldiers at the station", view.OBJECTIVE.text);

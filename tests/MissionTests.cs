@@ -76,7 +76,7 @@ public class MissionTests : GameTest
 		game.getHitPoint ("Head");
 		game.addScoreBonus (10, 5);
 		game.addScoreBonus (15, 5);
-		Assert.Equal (("3 Enemies left", "Head Shot", "25", 25), (game.progressTxt.text, game.hitText.text, game.scoreTxt.text, PlayerPrefs.GetInt ("PlayerGameScore")));
+		Assert.Equal (("3 Enemies left", "Head Shot", "25", 25, 10), (game.progressTxt.text, game.hitText.text, game.scoreTxt.text, PlayerPrefs.GetInt ("PlayerGameScore"), PlayerPrefs.GetInt ("LevelBonus")));
 		game.getHitScore (40);
 		Assert.Equal ("40", game.scoreTxt.text);
 		PlayerPrefs.SetInt ("Grenades", 0);
