@@ -354,13 +354,13 @@ public class UIManager : MonoBehaviour
 								{
 									PrimaryUIObj.SetActive (true);
 								}
-								// secs holds whole minutes (shown modulo 60), hours is minutes/60 and min holds the
-								// leftover seconds. Example: LevelTime 150 gives secs 2, hours 0,
-								// min 30, shown as "00:02:30".
-								int secs = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime / 60);
-								int hours = Mathf.FloorToInt (secs / 60f);
-								int min = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime - (secs * 60));
-								LEVEL_TIME.text = string.Format ("{00:00}:{01:00}:{02:00}", hours, secs % 60, min);
+								// minutes holds whole minutes (shown modulo 60), hours is minutes/60 and seconds
+								// holds the leftover seconds. Example: LevelTime 150 gives minutes 2, hours 0,
+								// seconds 30, shown as "00:02:30".
+								int minutes = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime / 60);
+								int hours = Mathf.FloorToInt (minutes / 60f);
+								int seconds = Mathf.FloorToInt (GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime - (minutes * 60));
+								LEVEL_TIME.text = string.Format ("{00:00}:{01:00}:{02:00}", hours, minutes % 60, seconds);
 								GameTime = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].LevelTime;
 								cash = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].CashReward;
 								gold = GameData.AllSeason [s].listOfSeries [se].listOfLevels [lcn].GoldReward;
