@@ -45,7 +45,7 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
 	public static AdsManager Instance {
 		get { 
 			if (_instance == null)			
-				_instance = FindObjectOfType(typeof(AdsManager)) as AdsManager;		
+				_instance = FindObjectOfType<AdsManager>();		
 			return _instance;		
 		}
 	}

@@ -183,14 +183,11 @@ public class GamePlayController : MonoBehaviour
         {
             time -= Time.deltaTime;
 
-            // The current progress time
-            float t = time;
-
-            // Example: t = 125.4 gives m = 2, h = 0 and s = 5, shown as "00:2:05". The minutes are
-            // not wrapped at 60.
-            var m = Mathf.FloorToInt(t / 60f);
+            // Example: time = 125.4 gives m = 2, h = 0 and s = 5, shown as "00:2:05". The minutes
+            // are not wrapped at 60.
+            var m = Mathf.FloorToInt(time / 60f);
             var h = Mathf.FloorToInt(m / 60f);
-            var s = Mathf.FloorToInt(t - (m * 60));
+            var s = Mathf.FloorToInt(time - (m * 60));
 
             GameTimerTxt.text = string.Format("{00:00}:{01:0}:{02:00}", h, m, s);
             // The countdown stops below one second so the display never goes negative. Clearing

@@ -279,8 +279,7 @@ public class UIManager : MonoBehaviour
 		currentDate = System.DateTime.Now;
 		// This parses the ToBinary value Start writes. Start sets the key before calling this
 		// method, and the call throws if the stored string is not a number.
-		long temp = Convert.ToInt64 (PlayerPrefs.GetString ("DailyMissionTime"));
-		DateTime oldDate = DateTime.FromBinary (temp);
+		DateTime oldDate = DateTime.FromBinary (Convert.ToInt64 (PlayerPrefs.GetString ("DailyMissionTime")));
 		Difference = currentDate.Subtract (oldDate);
 		dailyMissionRemainingTime = PlayerPrefs.GetFloat ("DailyMissionRemainingTime") - Convert.ToSingle (Difference.TotalSeconds);
 		if (dailyMissionRemainingTime < 0)
