@@ -209,13 +209,13 @@ public class GamePlayController : MonoBehaviour
     public void getHitPoint(string name)
     {
         hitText.text = name + " Shot";
-        // Fades the hit text in, and delayed fades it out two seconds later. Rapid hits each start
-        // their own fade-out.
+        // Fades the hit text in, and FadeOutHitText fades it out two seconds later. Rapid hits each
+        // start their own fade-out.
         hitText.CrossFadeAlpha(1f, 0.2f, true);
-        StartCoroutine(delayed());
+        StartCoroutine(FadeOutHitText());
     }
 
-    IEnumerator delayed()
+    IEnumerator FadeOutHitText()
     {
         yield return new WaitForSeconds(2f);
         hitText.CrossFadeAlpha(0f, 0.2f, true);
