@@ -364,10 +364,6 @@ public class AdsManager : MonoBehaviour,IRewardedVideoAdListener, AdsPlacement
         {
             pop.SetPopUpDetails(popUpName, heading, positiveButtonText,instruction);
         }
-        else if(instruction==string.Empty)
-        {
-            pop.SetPopUpDetails(popUpName, heading, positiveButtonText, negativeButtonText, instruction);
-        }
         else
         {
             pop.SetPopUpDetails(popUpName, heading, positiveButtonText, negativeButtonText, instruction);
